@@ -32,7 +32,7 @@ namespace QuaviTec.Remediation
         {
             try
             {
-                string exe = Assembly.GetExecutingAssembly().Location;
+                string exe = Environment.ProcessPath;
                 ProcessStartInfo psi = new ProcessStartInfo(exe)
                 {
                     UseShellExecute = true,

@@ -70,7 +70,7 @@ namespace QuaviTec.Scanners
                     // whitelist and classification can match a real path.
                     var resolved = ResolveEnvVars(command);
                     if (ElneliaWhitelist.IsWhitelisted(resolved)) continue;
-                    if (AutostartScanner.ClassifyTarget(resolved) < TrustLevel.Suspicious) continue;
+                    if (AutostartScanner.ClassifyTarget(resolved) < RiskLevel.High) continue;
 
                     var f = new ScanFinding
                     {

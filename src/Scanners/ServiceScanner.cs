@@ -50,10 +50,9 @@ namespace QuaviTec.Scanners
                             if (ElneliaWhitelist.IsWhitelisted(exe)) continue;
 
                             var cls = AutostartScanner.ClassifyTarget(exe);
-                            // This relies on TrustLevel being ordered so that Suspicious and
-                            // everything above it are reported and every lower level is passed
-                            // over.
-                            if (cls < TrustLevel.Suspicious) continue;
+                            // This relies on RiskLevel being ordered so that High is reported and
+                            // every lower level is passed over.
+                            if (cls < RiskLevel.High) continue;
 
                             var f = new ScanFinding
                             {
