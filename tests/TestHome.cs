@@ -29,6 +29,7 @@ namespace QuaviTec.Tests
             Environment.SetEnvironmentVariable("TMP", Path.Combine(Root, "tmp"));
             Directory.CreateDirectory(Path.Combine(Root, "tmp"));
             Directory.CreateDirectory(Path.Combine(Root, ".config"));
+            Directory.CreateDirectory(Path.Combine(Root, "Documents"));
             Directory.CreateDirectory(Path.Combine(Root, ".local", "share"));
             LocalAppData = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
         }
