@@ -32,6 +32,7 @@ namespace QuaviTec.Tests
             Directory.CreateDirectory(Path.Combine(Root, "Documents"));
             Directory.CreateDirectory(Path.Combine(Root, ".local", "share"));
             LocalAppData = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
+            AppDomain.CurrentDomain.ProcessExit += (s, e) => { try { Directory.Delete(Root, true); } catch { } };
         }
 
         /// <summary>Writes a Chromium profile "Default" with the given Preferences; returns its folder.</summary>
