@@ -19,13 +19,13 @@ namespace QuaviTec
         private static Dictionary<string, string> Load()
         {
             if (_cache != null) return _cache;
-            // The cache is built once, even if reading fails, so edits made to the file afterwards
+            // The cache is built once the file has been read, so edits made to the file afterwards
             // are not seen.
-            _cache = new Dictionary<string, string>(StringComparer.Ordinal);
+            var map = new Dictionary<string, string>(StringComparer.Ordinal);
             try
             {
                 // If the file cannot be read, the map stays empty and every Get returns its
-                // fallback.
+                // fallback; the next call reads the file again.
                 if (File.Exists(FilePath))
                 {
                     foreach (string line in File.ReadAllLines(FilePath))
@@ -33,12 +33,13 @@ namespace QuaviTec
                         // Splits at the first '=', so values may contain '='. Lines with no '=' or
                         // an empty key are dropped, and a later duplicate key wins.
                         int eq = line.IndexOf('=');
-                        if (eq > 0) _cache[line.Substring(0, eq)] = line.Substring(eq + 1);
+                        if (eq > 0) map[line.Substring(0, eq)] = line.Substring(eq + 1);
                     }
                 }
+                _cache = map;
             }
             catch { }
-            return _cache;
+            return map;
         }
 
         public static string Get(string key, string fallback = "")
@@ -53,6 +54,9 @@ namespace QuaviTec
             // Null is stored as "". The whole map is rewritten on each call, and a failed write is
             // ignored, so the new value lasts only for this run.
             map[key] = value ?? "";
+            // A map that could not be read from the file is neither kept nor written, so it cannot
+            // replace the stored settings.
+            if (map != _cache) return;
             try
             {
                 Directory.CreateDirectory(DataDir);

@@ -102,7 +102,7 @@ namespace QuaviTec
         {
             if (e.ChangedButton != MouseButton.Left) return;
             if (e.ClickCount == 2)
-                WindowState = WindowState == WindowState.Maximized ? WindowState.Normal : WindowState.Maximized;
+                MaximizeButton_Click(sender, e);
             else
             {
                 // DragMove throws when the left button is no longer pressed; that case is ignored.
@@ -213,26 +213,16 @@ namespace QuaviTec
             };
 
             var sw = Stopwatch.StartNew();
-            try
+            // All scanners run at the same time on the thread pool, so anything they share
+            // through ctx is touched from several threads at once. The cancel check happens
+            // only before a scanner starts; a scanner that is already running must watch
+            // ctx.Cancel itself. Every scanner catches its own faults, so the wait cannot throw.
+            await Task.WhenAll(scanners.Select(sc => Task.Run(() =>
             {
-                // All scanners run at the same time on the thread pool, so anything they share
-                // through ctx is touched from several threads at once. The cancel check happens
-                // only before a scanner starts; a scanner that is already running must watch
-                // ctx.Cancel itself.
-                await Task.WhenAll(scanners.Select(sc => Task.Run(() =>
-                {
-                    if (ctx.Cancel.IsCancellationRequested) return;
-                    try { ctx.Report(sc.Name + " …"); sc.Run(ctx); }
-                    catch { /* ein defekter Scanner darf den Lauf nicht stoppen */ }
-                })));
-            }
-            finally
-            {
-                // From here on _cts is null, so CancelScan_Click has no token to cancel. The hash
-                // lookup below runs with CancellationToken.None.
-                _cts.Dispose();
-                _cts = null;
-            }
+                if (ctx.Cancel.IsCancellationRequested) return;
+                try { ctx.Report(sc.Name + " …"); sc.Run(ctx); }
+                catch { /* ein defekter Scanner darf den Lauf nicht stoppen */ }
+            })));
 
             // Hash-Anreicherung der PUP-Funde (falls konfiguriert)
             var enrichCandidates = ctx.Findings
@@ -250,7 +240,7 @@ namespace QuaviTec
                     ScanFoundText.Text = "0 / " + enrichCandidates.Count;
                     ShowState(ScanState.Scanning); // Laufleiste + Abbrechen bleiben
                     var paths = enrichCandidates.Select(f => f.Payload["path"]).ToList();
-                    var lookup = await MalwareBazaarLookup.LookupBatchAsync(paths, CancellationToken.None,
+                    var lookup = await MalwareBazaarLookup.LookupBatchAsync(paths, ctx.Cancel,
                         (done, total) => Dispatcher.BeginInvoke(new Action(() =>
                             ScanFoundText.Text = done + " / " + total)));
                     // Gleiche Pfade nicht mehrfach (Defender-Treffer + PUP-Funde)
@@ -297,8 +287,10 @@ namespace QuaviTec
                 }
             }
 
-            // _scanning is cleared only after the hash lookup, so Clean, Update and a second scan
-            // stay blocked for the whole run, lookup included.
+            // _cts and _scanning are cleared only after the hash lookup, so Cancel reaches the
+            // lookup, and Clean, Update and a second scan stay blocked for the whole run.
+            _cts.Dispose();
+            _cts = null;
             _scanning = false;
             sw.Stop();
 

@@ -108,12 +108,12 @@ namespace QuaviTec
             else if (AppUpdater.IsNewer(m.Version, AppUpdater.CurrentVersion()))
             {
                 CheckStatus.Text = I18n.T("upd_available", m.Version);
-                Close(); // main window owns the update flow
-                return;
+                // The main window owns the update flow; without one the message stays shown.
+                if (_main != null) { Close(); return; }
             }
             else
                 CheckStatus.Text = I18n.T("upd_none");
-            // Reached only when no update was found or the fetch failed.
+            // Reached unless a main window took over an update that was found.
             CheckNowBtn.IsEnabled = true;
         }
 

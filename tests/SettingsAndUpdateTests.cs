@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using System.Reflection;
 using Xunit;
 
@@ -12,6 +14,21 @@ namespace QuaviTec.Tests
             // Drops the cache, so the value is read back from the settings file.
             typeof(IsuSettings).GetField("_cache", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             Assert.Equal("a=b=c", IsuSettings.Get("TestValue", ""));
+        }
+
+        [Fact]
+        public void AFailedReadOfTheSettingsFileDoesNotEraseTheStoredSettings()
+        {
+            FieldInfo cache = typeof(IsuSettings).GetField("_cache", BindingFlags.NonPublic | BindingFlags.Static);
+            IsuSettings.Set("Lang", "de");
+            cache.SetValue(null, null);
+            string file = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "QuaviTec", "settings.dat");
+            // The file is held open by another reader's lock while the program first reads it.
+            using (new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.None))
+                Assert.Equal("", IsuSettings.Get("Lang", ""));
+            IsuSettings.Set("Theme", "dark");
+            cache.SetValue(null, null);
+            Assert.Equal("de", IsuSettings.Get("Lang", ""));
         }
 
         [Fact]

@@ -441,9 +441,11 @@ namespace QuaviTec.Remediation
             }
             else
             {
-                int sp = trimmed.IndexOf(' ');
+                // An unquoted path ends after ".exe", so a path with spaces stays whole.
+                int exe = (trimmed + " ").IndexOf(".exe ", StringComparison.OrdinalIgnoreCase);
+                int sp = exe > 0 ? exe + 4 : trimmed.IndexOf(' ');
                 if (sp < 0) { file = trimmed; args = ""; }
-                else { file = trimmed.Substring(0, sp); args = trimmed.Substring(sp + 1).Trim(); }
+                else { file = trimmed.Substring(0, sp); args = trimmed.Substring(sp).Trim(); }
             }
             // Shell execution lets an uninstaller that requests elevation show its UAC prompt
             // instead of failing to start.

@@ -132,7 +132,9 @@ namespace QuaviTec.Scanners
                 int close = s.IndexOf('"', 1);
                 if (close > 0) return s.Substring(1, close - 1);
             }
-            int sp = s.IndexOf(' ');
+            // An unquoted path ends after ".exe", so a path with spaces stays whole.
+            int exe = (s + " ").IndexOf(".exe ", StringComparison.OrdinalIgnoreCase);
+            int sp = exe > 0 ? exe + 4 : s.IndexOf(' ');
             return sp > 0 ? s.Substring(0, sp) : s;
         }
 

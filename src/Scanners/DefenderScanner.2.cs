@@ -126,10 +126,12 @@ namespace QuaviTec.Scanners
 
                 using (var proc = Process.Start(psi))
                 {
-                    // Output is read to the end before the wait; the 8 s limit therefore only
-                    // applies once PowerShell has already closed its output.
-                    var stdout = proc.StandardOutput.ReadToEnd();
-                    proc.WaitForExit(8000);
+                    // Both pipes are read while waiting, so neither can fill up and stall
+                    // PowerShell. A PowerShell that has not exited after 8 seconds is ended.
+                    var read = proc.StandardOutput.ReadToEndAsync();
+                    proc.StandardError.ReadToEndAsync();
+                    if (!proc.WaitForExit(8000)) { proc.Kill(); return; }
+                    var stdout = read.Result;
 
                     if (string.IsNullOrWhiteSpace(stdout)) return;
                     var lines = stdout.Split('\n');

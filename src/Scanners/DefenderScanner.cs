@@ -122,11 +122,12 @@ namespace QuaviTec.Scanners
                 };
                 using (var p = Process.Start(psi))
                 {
-                    // The output is read before waiting, so the pipe cannot fill up and stall
-                    // PowerShell. The 8-second wait then adds little, because the read has already
-                    // run to the end.
-                    var outp = p.StandardOutput.ReadToEnd();
-                    p.WaitForExit(8000);
+                    // Both pipes are read while waiting, so neither can fill up and stall
+                    // PowerShell. A PowerShell that has not exited after 8 seconds is ended.
+                    var read = p.StandardOutput.ReadToEndAsync();
+                    p.StandardError.ReadToEndAsync();
+                    if (!p.WaitForExit(8000)) { p.Kill(); return; }
+                    var outp = read.Result;
                     if (string.IsNullOrWhiteSpace(outp)) return;
                     var lines = outp.Split('\n');
                     if (lines.Length < 2) return;

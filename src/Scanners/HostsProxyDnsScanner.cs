@@ -116,12 +116,12 @@ namespace QuaviTec.Scanners
                     {
                         var s = dns.ToString();
                         if (string.IsNullOrEmpty(s)) continue;
-                        // IPv6 link-local addresses (fe80…) are set by the local network and are
-                        // not reported.
-                        if (s.StartsWith("fe80")) continue;
-                        // Addresses beginning with 192.168., 10. or 172. are skipped, so a router
+                        // IPv6 link-local (fe80…), unique-local (fc00::/7) and site-local addresses
+                        // are set by the local network and are not reported.
+                        if (s.StartsWith("fe80") || dns.IsIPv6UniqueLocal || dns.IsIPv6SiteLocal) continue;
+                        // Addresses in 192.168., 10. or 172.16. to 172.31. are skipped, so a router
                         // handed out by a home, hotel or club network is not reported.
-                        if (s.StartsWith("192.168.") || s.StartsWith("10.") || s.StartsWith("172.")) continue;
+                        if (s.StartsWith("192.168.") || s.StartsWith("10.") || (s.StartsWith("172.") && dns.GetAddressBytes()[1] >= 16 && dns.GetAddressBytes()[1] <= 31)) continue;
                         // The lookup is an exact string match against the text form of the
                         // address.
                         if (TrustedDns.Contains(s)) continue;

@@ -84,8 +84,8 @@ namespace QuaviTec.Scanners
 
         /// <summary>
         /// "\"C:\\Program Files\\A\\svc.exe\" -k x" gives C:\Program Files\A\svc.exe.
-        /// "C:\\Windows\\svc.exe -k x" gives everything up to the first space. A quote with no
-        /// closing partner falls through to the space rule.
+        /// "C:\\Windows\\svc.exe -k x" gives everything up to ".exe", or up to the first space when
+        /// there is no ".exe". A quote with no closing partner falls through to these rules.
         /// </summary>
         private static string ExtractFirstPath(string raw)
         {
@@ -96,7 +96,8 @@ namespace QuaviTec.Scanners
                 int end = rest.IndexOf('\"', 1);
                 if (end > 0) return rest.Substring(1, end - 1);
             }
-            int sp = rest.IndexOf(' ');
+            int exe = (rest + " ").IndexOf(".exe ", StringComparison.OrdinalIgnoreCase);
+            int sp = exe > 0 ? exe + 4 : rest.IndexOf(' ');
             return sp > 0 ? rest.Substring(0, sp) : rest;
         }
 
@@ -124,7 +125,9 @@ namespace QuaviTec.Scanners
                 using (var m = new ManagementObject(
                     string.Format("Win32_Service.Name='{0}'", escaped)))
                 {
-                    m.InvokeMethod("ChangeStartMode", new object[] { "Disabled" });
+                    // ChangeStartMode returns 0 on success and a WMI status code otherwise.
+                    object rc = m.InvokeMethod("ChangeStartMode", new object[] { "Disabled" });
+                    if (Convert.ToUInt32(rc) != 0) { error = "ChangeStartMode: " + rc; return false; }
                 }
                 return true;
             }

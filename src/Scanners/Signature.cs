@@ -56,9 +56,9 @@ namespace QuaviTec.Scanners
                 WINTRUST_FILE_INFO fi = new WINTRUST_FILE_INFO();
                 fi.cbStruct = (uint)Marshal.SizeOf(typeof(WINTRUST_FILE_INFO));
                 fi.pcwszFilePath = path;
-                // pFile takes a raw pointer, so the file info is copied to unmanaged memory. It is
-                // freed in the finally block, so the pointer must not be used after the call
-                // returns.
+                // pFile takes a raw pointer, so the file info is copied to unmanaged memory. It and
+                // its copy of the path are freed in the finally block, so the pointer must not be
+                // used after the call returns.
                 IntPtr unmanaged = Marshal.AllocHGlobal(Marshal.SizeOf(typeof(WINTRUST_FILE_INFO)));
                 try
                 {
@@ -70,12 +70,12 @@ namespace QuaviTec.Scanners
                     wd.dwUnionChoice = 1; // WTD_CHOICE_FILE
                     wd.pFile = unmanaged;
                     wd.dwStateAction = 0; // WTD_STATEACTION_IGNORE
-                    wd.dwProvFlags = 0x00000040;
+                    wd.dwProvFlags = 0x00000010; // WTD_REVOCATION_CHECK_NONE
                     Guid action = new Guid("00AAC56B-CD44-11d0-8CC2-00C04FC295EE");
                     int r = WinVerifyTrust(new IntPtr(-1), ref action, ref wd);
                     return r == 0;
                 }
-                finally { Marshal.FreeHGlobal(unmanaged); }
+                finally { Marshal.DestroyStructure<WINTRUST_FILE_INFO>(unmanaged); Marshal.FreeHGlobal(unmanaged); }
             }
             catch { return false; }
         }

@@ -129,15 +129,15 @@ namespace QuaviTec.Scanners
         }
 
         /// <summary>
-        /// This only checks that an Authenticode certificate with a subject can be read from the
-        /// file. The certificate chain and the validity of the signature are not checked.
+        /// The Authenticode signature and its certificate chain must verify; a certificate that
+        /// can merely be read from the file is not enough.
         /// </summary>
         private static bool IsSigned(string path)
         {
             try
             {
                 using (var cert = X509Certificate.CreateFromSignedFile(path))
-                    return cert != null && !string.IsNullOrEmpty(cert.Subject);
+                    return cert != null && !string.IsNullOrEmpty(cert.Subject) && Signature.IsTrusted(path);
             }
             catch { return false; }
         }

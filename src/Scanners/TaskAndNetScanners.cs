@@ -367,7 +367,8 @@ namespace QuaviTec.Scanners
                         var s = ip.ToString();
                         if (string.IsNullOrEmpty(s)) continue;
                         // Link-lokale/private Adressen und bekannte Provider überspringen
-                        if (s.StartsWith("fe80") || s.StartsWith("192.168.") || s.StartsWith("10.") || s.StartsWith("172.")) continue;
+                        if (s.StartsWith("fe80") || ip.IsIPv6UniqueLocal || ip.IsIPv6SiteLocal || s.StartsWith("192.168.") || s.StartsWith("10.")
+                            || (s.StartsWith("172.") && ip.GetAddressBytes()[1] >= 16 && ip.GetAddressBytes()[1] <= 31)) continue;
                         if (TrustedDns.Contains(s)) continue;
 
                         var f = new ScanFinding
