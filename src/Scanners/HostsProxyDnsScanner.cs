@@ -121,7 +121,7 @@ namespace QuaviTec.Scanners
                         if (s.StartsWith("fe80") || dns.IsIPv6UniqueLocal || dns.IsIPv6SiteLocal) continue;
                         // Addresses in 192.168., 10. or 172.16. to 172.31. are skipped, so a router
                         // handed out by a home, hotel or club network is not reported.
-                        if (s.StartsWith("192.168.") || s.StartsWith("10.") || (s.StartsWith("172.") && dns.GetAddressBytes()[1] >= 16 && dns.GetAddressBytes()[1] <= 31)) continue;
+                        if (s.StartsWith("192.168.") || s.StartsWith("10.") || (s.StartsWith("172.") && dns.GetAddressBytes()[1] is >= 16 and <= 31)) continue;
                         // The lookup is an exact string match against the text form of the
                         // address.
                         if (TrustedDns.Contains(s)) continue;

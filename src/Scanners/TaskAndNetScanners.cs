@@ -368,7 +368,7 @@ namespace QuaviTec.Scanners
                         if (string.IsNullOrEmpty(s)) continue;
                         // Link-lokale/private Adressen und bekannte Provider überspringen
                         if (s.StartsWith("fe80") || ip.IsIPv6UniqueLocal || ip.IsIPv6SiteLocal || s.StartsWith("192.168.") || s.StartsWith("10.")
-                            || (s.StartsWith("172.") && ip.GetAddressBytes()[1] >= 16 && ip.GetAddressBytes()[1] <= 31)) continue;
+                            || (s.StartsWith("172.") && ip.GetAddressBytes()[1] is >= 16 and <= 31)) continue;
                         if (TrustedDns.Contains(s)) continue;
 
                         var f = new ScanFinding
