@@ -60,11 +60,11 @@ namespace QuaviTec.Scanners
                 {
                     string extId = Path.GetFileName(ext);
                     /* Take the first version directory under the extension id. */
-                    string newest = null;
-                    foreach (string v in SafeDirs(ext)) { newest = v; break; }
+                    string firstVersion = null;
+                    foreach (string v in SafeDirs(ext)) { firstVersion = v; break; }
                     // An extension id folder with no version subfolder is skipped.
-                    if (newest == null) continue;
-                    string manifest = Path.Combine(newest, "manifest.json");
+                    if (firstVersion == null) continue;
+                    string manifest = Path.Combine(firstVersion, "manifest.json");
                     // The display name falls back to the extension id when the manifest is
                     // missing, unreadable or has no name.
                     string name = extId;

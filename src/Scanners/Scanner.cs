@@ -131,8 +131,8 @@ namespace QuaviTec.Scanners
             /* Random-looking first label: 5-10 chars, at least two digits, no hyphen */
             if (h.Length > 0 && h.IndexOf('.') > 0)
             {
-                string tld = h.Substring(0, h.IndexOf('.'));
-                if (tld.Length >= 5 && tld.Length <= 10 && CountDigits(tld) >= 2 && !tld.Contains("-")) return true;
+                string firstLabel = h.Substring(0, h.IndexOf('.'));
+                if (firstLabel.Length >= 5 && firstLabel.Length <= 10 && CountDigits(firstLabel) >= 2 && !firstLabel.Contains("-")) return true;
             }
             return false;
         }
@@ -149,8 +149,8 @@ namespace QuaviTec.Scanners
             {
                 string p = pattern.Trim();
                 if (p.StartsWith("[*.]")) p = p.Substring(4);
-                int sem = p.IndexOf(',');
-                if (sem > 0) p = p.Substring(0, sem);
+                int comma = p.IndexOf(',');
+                if (comma > 0) p = p.Substring(0, comma);
                 if (p.StartsWith("https://", StringComparison.OrdinalIgnoreCase)) p = p.Substring(8);
                 if (p.StartsWith("http://", StringComparison.OrdinalIgnoreCase)) p = p.Substring(7);
                 // The port is cut after the scheme is removed, so the colon in "https:" is never

@@ -43,18 +43,18 @@ namespace QuaviTec.Scanners
             roots.Add(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData));
 
             // Nur vorhandene Verzeichnisse, jedes höchstens einmal.
-            var safe = new List<string>();
+            var existing = new List<string>();
             foreach (var r in roots)
             {
                 if (string.IsNullOrEmpty(r)) continue;
                 string full;
                 try { full = Path.GetFullPath(r).TrimEnd('\\'); } catch { continue; }
-                if (Directory.Exists(full) && !safe.Any(x => string.Equals(x, full, StringComparison.OrdinalIgnoreCase)))
-                    safe.Add(full);
+                if (Directory.Exists(full) && !existing.Any(x => string.Equals(x, full, StringComparison.OrdinalIgnoreCase)))
+                    existing.Add(full);
             }
             // Sorting by length puts parent folders before their children. The dedup loop below
             // needs this to skip nested roots.
-            safe.Sort((a, b) => a.Length.CompareTo(b.Length));
+            existing.Sort((a, b) => a.Length.CompareTo(b.Length));
             _tempRoots = new List<string>();
             // Indexes 0 to 2 must stay the three temp locations added first. Reordering the roots
             // list changes where DLLs are reported.
@@ -67,7 +67,7 @@ namespace QuaviTec.Scanners
             // Überflüssige Durchläufe vermeiden: liegt ein Ordner unter einem bereits
             // durchsuchten (etwa %LOCALAPPDATA%\Temp unter %LOCALAPPDATA%), wird er übersprungen.
             var dedup = new List<string>();
-            foreach (var r in safe)
+            foreach (var r in existing)
             {
                 // The trailing backslash keeps a sibling such as "...\\Temp2" from counting as
                 // lying under "...\\Temp".
