@@ -297,7 +297,7 @@ namespace QuaviTec
             // Sorted by higher numeric RiskLevel first. Within the same risk, hashes known to
             // MalwareBazaar come first, then titles in case-insensitive order.
             var found = ctx.Findings
-                .OrderByDescending(f => (int)f.Risk)
+                .OrderByDescending(f => f.Risk)
                 .ThenByDescending(f => f.Payload.ContainsKey("mb_status") && f.Payload["mb_status"] == "Known")
                 .ThenBy(f => f.Title, StringComparer.OrdinalIgnoreCase)
                 .ToList();

@@ -124,9 +124,8 @@ namespace QuaviTec
 
         private void Link_Click(object sender, MouseButtonEventArgs e)
         {
-            var t = sender as FrameworkElement;
             // Each link keeps its URL in Tag; an element without a string Tag does nothing.
-            if (t != null && t.Tag is string) MainWindow.OpenUrl(this, (string)t.Tag);
+            if (sender is FrameworkElement t && t.Tag is string url) MainWindow.OpenUrl(this, url);
         }
     }
 }

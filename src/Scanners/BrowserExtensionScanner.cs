@@ -145,7 +145,7 @@ namespace QuaviTec.Scanners
             string extJson = Path.Combine(profileDir, "extensions.json");
             if (!File.Exists(extJson)) return;
             string raw;
-            try { raw = File.ReadAllText(profileDir + @"\extensions.json"); } catch { return; }
+            try { raw = File.ReadAllText(extJson); } catch { return; }
             /* A blunt approach: each "id" followed by "syncGUID" is an add-on. We just list ids as reference. */
             var ids = new Regex("\"id\"\\s*:\\s*\"([^\"]+)\"\\s*,\\s*\"syncGUID\"", RegexOptions.Singleline);
             foreach (Match m in ids.Matches(raw))

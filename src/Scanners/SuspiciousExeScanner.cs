@@ -78,7 +78,7 @@ namespace QuaviTec.Scanners
             }
         }
 
-        private System.Collections.Generic.List<string> _tempRoots = new System.Collections.Generic.List<string>();
+        private List<string> _tempRoots = new List<string>();
 
         private bool InTemp(string file)
         {
