@@ -441,9 +441,7 @@ namespace QuaviTec.Remediation
             }
             else
             {
-                // An unquoted path ends after ".exe", so a path with spaces stays whole.
-                int exe = (trimmed + " ").IndexOf(".exe ", StringComparison.OrdinalIgnoreCase);
-                int sp = exe > 0 ? exe + 4 : trimmed.IndexOf(' ');
+                int sp = AutostartScanner.UnquotedPathEnd(trimmed);
                 if (sp < 0) { file = trimmed; args = ""; }
                 else { file = trimmed.Substring(0, sp); args = trimmed.Substring(sp).Trim(); }
             }

@@ -132,10 +132,18 @@ namespace QuaviTec.Scanners
                 int close = s.IndexOf('"', 1);
                 if (close > 0) return s.Substring(1, close - 1);
             }
-            // An unquoted path ends after ".exe", so a path with spaces stays whole.
-            int exe = (s + " ").IndexOf(".exe ", StringComparison.OrdinalIgnoreCase);
-            int sp = exe > 0 ? exe + 4 : s.IndexOf(' ');
+            int sp = UnquotedPathEnd(s);
             return sp > 0 ? s.Substring(0, sp) : s;
+        }
+
+        /// <summary>
+        /// Where the program path of an unquoted command line ends: just after ".exe", so a path
+        /// with spaces stays whole, else at the first space, or -1 when there is neither.
+        /// </summary>
+        static public int UnquotedPathEnd(string s)
+        {
+            int exe = (s + " ").IndexOf(".exe ", StringComparison.OrdinalIgnoreCase);
+            return exe > 0 ? exe + 4 : s.IndexOf(' ');
         }
 
         /// <summary>

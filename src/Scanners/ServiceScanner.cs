@@ -96,8 +96,7 @@ namespace QuaviTec.Scanners
                 int end = rest.IndexOf('\"', 1);
                 if (end > 0) return rest.Substring(1, end - 1);
             }
-            int exe = (rest + " ").IndexOf(".exe ", StringComparison.OrdinalIgnoreCase);
-            int sp = exe > 0 ? exe + 4 : rest.IndexOf(' ');
+            int sp = AutostartScanner.UnquotedPathEnd(rest);
             return sp > 0 ? rest.Substring(0, sp) : rest;
         }
 
